@@ -1,0 +1,24 @@
+using System.Windows;
+using System.Windows.Controls;
+using ObviVex.Model.ViewModels.Main;
+using ObviVex.Model.ViewModels;
+
+namespace ObviVex.View.Main
+{
+	public partial class BoardView : UserControl
+	{
+		public BoardView()
+		{
+			this.InitializeComponent();
+		}
+
+		private void Show_Click(object sender, RoutedEventArgs e)
+		{
+			TabViewModel tabVM = (DataContext as TabViewModel);
+			MainViewModel mainVM = tabVM.TopViewModel as MainViewModel;
+			Control control = (sender as Control);
+			var d = (control.Tag as Bbs.BbsItem);
+			mainVM.UrlOpen(d.Url, d.Text);
+		}
+	}
+}

@@ -1,0 +1,23 @@
+using System.Windows;
+using System.Windows.Controls;
+using ObviVex.Model.ViewModels.Main;
+using ObviVex.Model.ViewModels;
+
+namespace ObviVex.View.Main
+{
+	public partial class ChView : UserControl
+	{
+		public ChView()
+		{
+			this.InitializeComponent();
+		}
+
+		private void Show_Click(object sender, RoutedEventArgs e)
+		{
+			TabViewModel tabVM = (DataContext as TabViewModel);
+			MainViewModel mainVM = tabVM.TopViewModel as MainViewModel;
+			Control control = (sender as Control);
+			mainVM.UrlOpen(control.Tag as string, "");
+		}
+	}
+}

@@ -1,0 +1,12 @@
+using System.Windows.Controls;
+
+namespace ObviVex.View.Controls
+{
+    public partial class TVItem : UserControl
+    {
+        public TVItem()
+        {
+            InitializeComponent();
+        }
+    }
+}
