@@ -181,7 +181,7 @@ namespace ObviVex.Framework
         /// <param name="persent"></param>
         /// <returns></returns>
         public static System.Windows.Media.Color PersentColor(
-            System.Windows.Media.Color from,
+            this System.Windows.Media.Color from,
             System.Windows.Media.Color to,
             int persent
             )

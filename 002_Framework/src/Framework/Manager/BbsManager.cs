@@ -18,6 +18,7 @@ namespace ObviVex.Framework.Manager
         /// </summary>
         public static void Start()
         {
+            System.Text.Encoding.RegisterProvider(System.Text.CodePagesEncodingProvider.Instance);
         }
 
         /// <summary>

@@ -68,7 +68,7 @@ namespace ObviVex.Framework
         /// <param name="lpRect"></param>
         /// <returns></returns>
         [DllImport("user32.dll")]
-        public static extern bool GetWindowRect(IntPtr hWnd, out RECT lpRect);
+        public static extern bool GetWindowRect(IntPtr hWnd, ref RECT lpRect);
 
         /// <summary>
         /// 最前面ウィンドウの取得

@@ -319,7 +319,7 @@ namespace ObviVex.Model.ViewModels
                 switch (bbs.ModeType)
                 {
                     //ニコニコ動画
-                    case BbsModeType.Niconico:
+                    case BbsModeType.Thread:
                         if (title.HasNone())
                         {
                             var info = bbs.GetInfo();
@@ -330,7 +330,7 @@ namespace ObviVex.Model.ViewModels
                         break;
 
                     //板
-                    case BbsModeType.Thread:
+                    case BbsModeType.Board:
                         this.showThread(url);
                         break;
 

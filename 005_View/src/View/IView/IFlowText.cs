@@ -1,0 +1,9 @@
+namespace ObviVex.View.IView
+{
+    /// <summary>
+    /// 流れるテキストのインターフェース
+    /// </summary>
+    public interface IFlowText
+    {
+    }
+}
