@@ -97,7 +97,7 @@ namespace Bbs.Ch
                 var result2 = BbsNet.GetChThread(url, Encoding.GetEncoding("SJIS"), info.LastModified, info.Range);
                 if (result2.Type == BbsResponseType.Sucsses && result2.ContentLength != -1)
                 {
-                    info.CurrentNo = result2.ContentData.Split('\n').Count();
+                    info.CurrentNo = result2.ContentData.Split(new[] { '\n' }, StringSplitOptions.RemoveEmptyEntries).Count();
                     info.LastModified = DateTime.MinValue;
                     info.Range = 0;
                     result2.ContentData = "";
