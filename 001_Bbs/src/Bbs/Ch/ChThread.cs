@@ -112,7 +112,19 @@ namespace Bbs.Ch
 
         public void Kakikomi(string name, string mail, string text)
         {
-            throw new Exception();
+            var form = new Dictionary<string, string>()
+            {
+                { "bbs", UrlParse.Board },
+                { "key", UrlParse.Thread },
+                { "time", DateTimeOffset.UtcNow.ToUnixTimeSeconds().ToString() },
+                { "FROM", name },
+                { "mail", mail },
+                { "MESSAGE", text },
+                { "submit", "書き込む" },
+            };
+            var url = string.Format("http://{0}/test/bbs.cgi", UrlParse.Domain);
+            var response = BbsNet.PostBbs(url, UrlParse.GetThreadUrl(), Encoding.GetEncoding("SJIS"), form);
+            if (response.Type != BbsResponseType.Sucsses) { throw new Exception("書き込みに失敗しました。"); }
         }
 
         #endregion

@@ -84,7 +84,20 @@ namespace Bbs.Livedoor
 
         public void Kakikomi(string name, string mail, string text)
         {
-            throw new Exception();
+            var form = new Dictionary<string, string>()
+            {
+                { "DIR", _urlParse.Category },
+                { "BBS", _urlParse.Board },
+                { "KEY", _urlParse.Thread },
+                { "TIME", DateTimeOffset.UtcNow.ToUnixTimeSeconds().ToString() },
+                { "NAME", name },
+                { "MAIL", mail },
+                { "MESSAGE", text },
+                { "submit", "書き込む" },
+            };
+            var url = string.Format("http://jbbs.livedoor.jp/bbs/write.cgi/{0}/{1}/{2}/", _urlParse.Category, _urlParse.Board, _urlParse.Thread);
+            var response = BbsNet.PostBbs(url, _urlParse.GetThreadUrl(), Encoding.GetEncoding("EUC-JP"), form);
+            if (response.Type != BbsResponseType.Sucsses) { throw new Exception("書き込みに失敗しました。"); }
         }
 
         #endregion

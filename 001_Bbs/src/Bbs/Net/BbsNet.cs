@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Text;
 using System.Net;
 using System.IO;
+using System.Web;
 
 
 namespace Bbs.Net
@@ -46,6 +47,43 @@ namespace Bbs.Net
                 return returnValue;
             }
 
+        }
+
+        /// <summary>
+        /// フォームを送って書き込む。返ってきたページのタイトルが「書きこみました」なら成功
+        /// </summary>
+        public static BbsResponse PostBbs(string url, string referer, Encoding enc, Dictionary<string, string> form)
+        {
+            var param = new List<string>();
+            foreach (var f in form)
+            {
+                param.Add(f.Key + "=" + HttpUtility.UrlEncode(f.Value, enc));
+            }
+            var data = Encoding.ASCII.GetBytes(string.Join("&", param));
+
+            var request = WebRequest.Create(url) as HttpWebRequest;
+            request.UserAgent = UserAgent;
+            request.Method = "POST";
+            request.ContentType = "application/x-www-form-urlencoded";
+            request.Referer = referer;
+            request.ContentLength = data.Length;
+            using (var reqStream = request.GetRequestStream())
+            {
+                reqStream.Write(data, 0, data.Length);
+            }
+
+            var res = request.GetResponse();
+            var returnValue = new BbsResponse();
+            using (var resStream = res.GetResponseStream())
+            {
+                using (var sr = new StreamReader(resStream, enc))
+                {
+                    returnValue.ContentData = sr.ReadToEnd();
+                }
+            }
+            returnValue.Type = returnValue.ContentData.Match(@"<title>[^<]*書きこみました[^<]*</title>").Success ? BbsResponseType.Sucsses : BbsResponseType.Error;
+            returnValue.ContentLength = res.ContentLength;
+            return returnValue;
         }
 
         public static BbsResponse GetChThread(string url, Encoding enc, DateTime lastModefied, long contentLength)
