@@ -2,6 +2,7 @@ using Bbs;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading;
 using ObviVex.Framework;
 
 namespace ObviVex.Framework.Manager.Live
@@ -12,7 +13,24 @@ namespace ObviVex.Framework.Manager.Live
 
         public void Start(string url, string title)
         {
-            throw new Exception();
+            // 板を生成
+            IBbs board = BbsManager.Create(BbsManager.ThreadToBoardUrl(url));
+            var boardInfo = board.GetInfo();
+
+            var EndTime = DateTime.Now.AddMinutes(10);
+            while (DateTime.Now < EndTime)
+            {
+                // 今のスレ以外で最大レス数未満のスレを、勢いのある順に
+                List<BbsItem> threads = board.GetNewList() ?? new List<BbsItem>();
+                List<BbsItem> newThreads = ThreadCount差分(threads, threads.Where(x => x.Url != url && x.Count < boardInfo.ThreadMax).ToList());
+
+                if (0 < newThreads.Count)
+                {
+                    CallBack(newThreads.Select(x => x.Url).ToList());
+                    return;
+                }
+                Thread.Sleep(10000);
+            }
         }
 
         /// <summary>
