@@ -20,7 +20,7 @@ namespace ObviVex.Framework.Manager.Live
             var EndTime = DateTime.Now.AddMinutes(10);
             while (DateTime.Now < EndTime)
             {
-                // 今のスレ以外で最大レス数未満のスレを、勢いのある順に
+                // 今のスレ以外で最大レス数未満のスレを、レスの多い順に
                 List<BbsItem> threads = board.GetNewList() ?? new List<BbsItem>();
                 List<BbsItem> newThreads = ThreadCount差分(threads, threads.Where(x => x.Url != url && x.Count < boardInfo.ThreadMax).ToList());
 
