@@ -10,6 +10,12 @@ namespace ObviVex.Tests
         [Fact]
         public void ChMenuListsBoardsAndNamesTheBoard()
         {
+            // 読めなかった板一覧は覚えずに、次に読み直す
+            Assert.Null(ChRoot.GetList(false));
+            TestServer.Write("menu.2ch.net/bbsmenu.html",
+                "<B>地上波</B><br>",
+                "<A HREF=http://tv.2ch.net/livenhk/>NHK実況</A><br>",
+                "<A HREF=http://tv.2ch.net/weekly/>週刊誌</A><br>");
             Assert.Equal(new[] { "http://tv.2ch.net/livenhk/", "http://tv.2ch.net/weekly/" }, ChRoot.GetList(false).Select(x => x.Url));
 
             var key = TestServer.Key(3600);

@@ -1,4 +1,6 @@
 using System.Collections.Generic;
+using System.IO;
+using System.Threading;
 using Bbs;
 using ObviVex.Framework.Manager;
 using Xunit;
@@ -50,6 +52,31 @@ namespace ObviVex.Tests
             string full = TestServer.Key(7200), similar = TestServer.Key(3600), busy = TestServer.Key(3601);
             var board = Board("4000", (full, "テスト実況 Part1", 3), (similar, "テスト実況 Part2", 1), (busy, "雑談スレ", 2));
             AssertMoves(board + full + "/", "テスト実況 Part1", board + similar + "/", "テスト実況 Part2");
+        }
+
+        [Fact]
+        public void BoardThatFailsToLoadIsReadAgain()
+        {
+            string full = TestServer.Key(7200), similar = TestServer.Key(3600);
+            var board = Board("6000", (full, "テスト実況 Part1", 3), (similar, "テスト実況 Part2", 1));
+            var dat = Path.Combine(TestServer.DataDir, "jbbs.livedoor.jp/news/6000/dat");
+
+            // 埋まったスレを読んだところで板が読めなくなり、次スレ探しが始まってから戻る
+            var recorder = new Recorder();
+            recorder.OnLiveThread = () => { recorder.OnLiveThread = null; Directory.Move(dat, dat + ".bak"); };
+            LiveManager.Add(recorder, board + full + "/", "テスト実況 Part1");
+            try
+            {
+                recorder.Next<string>(x => x == "次スレ移動開始");
+                Thread.Sleep(3000);
+                Directory.Move(dat + ".bak", dat);
+                recorder.Next<string>(x => x == "次スレに移動しました");
+                Assert.Equal(board + similar + "/", recorder.Next<List<IBbsInfo>>(x => true)[0].Url);
+            }
+            finally
+            {
+                LiveManager.Remove(recorder);
+            }
         }
 
         [Fact]

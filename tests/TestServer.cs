@@ -16,7 +16,6 @@ namespace ObviVex.Tests
 {
     /// <summary>
     /// テスト全体で共有するスタンドインのサーバー。プログラムと同じく BbsManager.Start() してから、プロキシ越しに読む。
-    /// 2chの板一覧はプロセス中一度しか読まれないので、テストで使う2chの板はここで載せておく
     /// </summary>
     static class TestServer
     {
@@ -34,11 +33,6 @@ namespace ObviVex.Tests
             free.Stop();
             new BbsServer(port, DataDir).Start();
             WebRequest.DefaultWebProxy = new WebProxy("http://127.0.0.1:" + port);
-
-            Write("menu.2ch.net/bbsmenu.html",
-                "<B>地上波</B><br>",
-                "<A HREF=http://tv.2ch.net/livenhk/>NHK実況</A><br>",
-                "<A HREF=http://tv.2ch.net/weekly/>週刊誌</A><br>");
         }
 
         /// <summary>
@@ -69,7 +63,12 @@ namespace ObviVex.Tests
     {
         readonly BlockingCollection<object> _events = new BlockingCollection<object>();
 
-        public void LiveThread(List<IBbsInfo> bbs) { _events.Add(bbs); }
+        /// <summary>
+        /// スレ情報の通知を受けたとき、記録する前に呼ぶ
+        /// </summary>
+        public Action OnLiveThread { get; set; }
+
+        public void LiveThread(List<IBbsInfo> bbs) { OnLiveThread?.Invoke(); _events.Add(bbs); }
 
         public void LiveNewRes(List<BbsItem> items, int reloadTime, bool initReload) { _events.Add((items, initReload)); }
 

@@ -1,9 +1,11 @@
+using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Threading;
 using Bbs;
 using ObviVex.Framework.Manager;
+using ObviVex.Framework.Utility;
 using Xunit;
 
 namespace ObviVex.Tests
@@ -72,6 +74,20 @@ namespace ObviVex.Tests
             var item = Assert.Single(thread.GetNewList());
             Assert.Equal(3, item.No);
             Assert.Equal("新", item.Text);
+
+            // datが消えて読み直しも失敗したら null
+            File.Delete(dat);
+            Assert.Null(thread.GetNewList());
+        }
+
+        [Fact]
+        public void OneRunRunsAgainAfterAFailure()
+        {
+            var oneRun = new OneRun();
+            Assert.Throws<InvalidOperationException>(() => oneRun.Execute(() => throw new InvalidOperationException()));
+            var ran = false;
+            oneRun.Execute(() => ran = true);
+            Assert.True(ran);
         }
     }
 }

@@ -19,9 +19,11 @@ namespace Bbs
             var key = CreateKey(key1, key2);
             if (_cache.ContainsKey(key)) { return (T)_cache[key]; }
 
-            _cache[key]=createCache.Invoke();
+            var value = createCache.Invoke();
+            //取れなかった(null)ものは覚えずに、次に取り直す
+            if (value != null) { _cache[key] = value; }
 
-            return (T)_cache[key];
+            return value;
         }
 
         private static string CreateKey(string key1, string key2)

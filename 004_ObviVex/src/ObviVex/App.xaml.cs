@@ -28,8 +28,11 @@ public partial class App : Application
             view.Show();
 
         }
-        catch (Exception)
+        catch (Exception ex)
         {
+            // 起動できなかったことを伝えて終わる
+            MessageBox.Show(ex.Message);
+            Shutdown();
         }
     }
 

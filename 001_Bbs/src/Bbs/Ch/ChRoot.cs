@@ -33,7 +33,9 @@ namespace Bbs.Ch
 
                     #region 一覧を取得
                     var info = GetInfo();
-                    var returnStr = BbsNet.GetBbs(info.Url, Encoding.GetEncoding("SJIS")).ContentData;
+                    var response = BbsNet.GetBbs(info.Url, Encoding.GetEncoding("SJIS"));
+                    if (response.Type != BbsResponseType.Sucsses) { return null; }
+                    var returnStr = response.ContentData;
                     var dataList = new List<BbsItem>();
 
                     foreach (var rstr in returnStr.Split('\n'))

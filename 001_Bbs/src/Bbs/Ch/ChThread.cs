@@ -55,6 +55,7 @@ namespace Bbs.Ch
             var info = GetInfo() as ChBbsInfo;
             var url = UrlParse.GetThreadDatUrl();
             var response = GetThread(url);
+            if (response == null) { return null; }
             var threadData = response.ContentData;
             info.LastModified = response.LastModified;
             info.Range += response.ContentLength;

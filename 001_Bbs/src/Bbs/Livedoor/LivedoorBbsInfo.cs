@@ -36,12 +36,13 @@ namespace Bbs.Livedoor
                 var stringData = "";
                 stringData = Cache.AutoCache(this.GetType(), infoUrl, () =>
                     {
-                        return BbsNet.GetBbs(infoUrl, Encoding.GetEncoding("EUC-JP")).ContentData;
+                        var response = BbsNet.GetBbs(infoUrl, Encoding.GetEncoding("EUC-JP"));
+                        return response.Type == BbsResponseType.Sucsses ? response.ContentData : null;
                     });
 
                
 
-                foreach (var ss in stringData.Split('\n'))
+                foreach (var ss in (stringData ?? "").Split('\n'))
                 {
                     if (ss.NoneValue()) { continue; }
 

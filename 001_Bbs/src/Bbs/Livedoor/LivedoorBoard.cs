@@ -50,7 +50,9 @@ namespace Bbs.Livedoor
             var info = GetInfo() as LivedoorBbsInfo;
             info.CurrentNo = 0;
             var url = _urlParse.GetBoradDatUrl();
-            var returnStr = BbsNet.GetBbs(url, Encoding.GetEncoding("EUC-JP")).ContentData;
+            var response = BbsNet.GetBbs(url, Encoding.GetEncoding("EUC-JP"));
+            var returnStr = response.ContentData;
+            if (response.Type != BbsResponseType.Sucsses) { return null; }
 
             var dataList = new List<BbsItem>();
             foreach (var r in returnStr.Split('\n'))

@@ -281,6 +281,16 @@ namespace ObviVex.Framework.Manager
                 // 次スレ探し開始。処理に数秒～数分使う
                 threadChanger.Start(nowUrl, hintTitle);
 
+                // 見つからずに終わったら明言して、リロードに戻す
+                lock (_moduleList)
+                {
+                    if (_moduleList.Contains(item))
+                    {
+                        item.Module.LiveMessage("次スレが見つかりませんでした");
+                        item.BusyFlg = false;
+                    }
+                }
+
                 return;
             });
         }

@@ -24,10 +24,14 @@ namespace ObviVex.Framework.Utility
             }
 
             RunFlg = true;
-
-            action.Invoke();
-
-            RunFlg = false;
+            try
+            {
+                action.Invoke();
+            }
+            finally
+            {
+                RunFlg = false;
+            }
         }
     }
 }

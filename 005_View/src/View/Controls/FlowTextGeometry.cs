@@ -78,6 +78,7 @@ namespace ObviVex.View.Controls
 
 		protected override void OnInitialized(EventArgs e)
 		{
+			base.OnInitialized(e);
 			CreateText();
 		}
 

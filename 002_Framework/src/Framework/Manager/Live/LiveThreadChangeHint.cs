@@ -51,15 +51,13 @@ namespace ObviVex.Framework.Manager.Live
                 // 新着リロードと板解析
                 // 解析完了
                 // 既存スレッドのうち、最大レス数未満を対象にする
-                List<BbsItem> newThreads = (from x in board.GetNewList() where x.Count < boardInfo.ThreadMax select x).ToList();
+                List<BbsItem> newThreads = (from x in board.GetNewList() ?? new List<BbsItem>() where x.Count < boardInfo.ThreadMax select x).ToList();
                 newThreads.ForEach(x => x.Tag = Distance.LD(title, x.Text));
                 newThreads = (from x in newThreads where (int)x.Tag <= wordGosa select x)
                     .OrderByDescending(x => x.Ikioi).ToList();
 
                 if (0 < newThreads.Count)
                 {
-                    CallBack(newThreads.Select(x => x.Url).ToList());
-
                     if (lastStringUrl == newThreads[0].Url)
                     {
                         A += 1;
@@ -68,6 +66,7 @@ namespace ObviVex.Framework.Manager.Live
                     {
                         lastStringUrl = newThreads[0].Url;
                         A = 0;
+                        CallBack(newThreads.Select(x => x.Url).ToList());
                     }
                 }
                 else

@@ -57,9 +57,9 @@ namespace ObviVex.Model.ViewModels.Main
             this.Url = url;
 
             url = null;
-            try
+            this.ThreadPool(_ =>
             {
-                this.ThreadPool(_ =>
+                try
                 {
                     this.Selected = true;
                     this.Title = "読み込み中";
@@ -75,13 +75,13 @@ namespace ObviVex.Model.ViewModels.Main
 
                     this.Title = info.Title;
                     this.ItemSource = list;
-                });
-            }
-            catch (Exception ex)
-            {
-                this.Title = "エラー";
-                this.ItemSource = null;
-            }
+                }
+                catch (Exception ex)
+                {
+                    this.Title = "エラー";
+                    this.ItemSource = null;
+                }
+            });
         }
         
         #endregion

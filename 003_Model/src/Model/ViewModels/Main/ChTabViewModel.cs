@@ -48,9 +48,9 @@ namespace ObviVex.Model.ViewModels.Main
 
         public override void Refresh()
         {
-            try
+            this.ThreadPool(_ => 
             {
-                this.ThreadPool(_ => 
+                try
                 {
                     this.Selected = true;
                     this.Title = "2ch(読み込み中)";
@@ -66,13 +66,13 @@ namespace ObviVex.Model.ViewModels.Main
 
                     this.Title = "2ch";
                     this.ItemSource = list;
-                });
-            }
-            catch (Exception ex)
-            {
-                this.Title = "2ch(失敗)";
-                this.ItemSource = null;
-            }
+                }
+                catch (Exception ex)
+                {
+                    this.Title = "2ch(失敗)";
+                    this.ItemSource = null;
+                }
+            });
         }
 
         /// <summary>

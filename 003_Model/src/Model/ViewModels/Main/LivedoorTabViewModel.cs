@@ -35,9 +35,9 @@ namespace ObviVex.Model.ViewModels.Main
 
         public override void Refresh()
         {
-            try
+            this.ThreadPool(_ => 
             {
-                this.ThreadPool(_ => 
+                try
                 {
                     this.Selected = true;
                     this.ItemSource = null;
@@ -64,13 +64,13 @@ namespace ObviVex.Model.ViewModels.Main
                     });
 
                     this.ItemSource = list;
-                });
-            }
-            catch (Exception ex)
-            {
-                this.Title = "エラー";
-                this.ItemSource = null;
-            }
+                }
+                catch (Exception ex)
+                {
+                    this.Title = "エラー";
+                    this.ItemSource = null;
+                }
+            });
         }
 
         #endregion
