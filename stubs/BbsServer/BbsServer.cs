@@ -47,7 +47,8 @@ namespace Stubs
         }
 
         /// <summary>
-        /// 一つのリクエストに答える。どの答えにも Content-Length を付ける
+        /// 一つのリクエストに答える。どの答えにも Content-Length を付け、接続は答えるたびに閉じる
+        /// (HttpListener が閉じた待機中の接続をクライアントが使い回して、送信に失敗することがあるため)
         /// </summary>
         void Answer(HttpListenerContext context)
         {
@@ -70,6 +71,7 @@ namespace Stubs
                 res.StatusCode = 404;
                 body = new byte[0];
             }
+            res.KeepAlive = false;
             res.ContentLength64 = body.Length;
             res.OutputStream.Write(body, 0, body.Length);
             res.Close();
