@@ -380,27 +380,27 @@ namespace ObviVex.View
 
             //四辺
             const double ofs = 7.0;
-            bool top = mPoint.X < stL + ofs;
+            bool left = mPoint.X < stL + ofs;
             bool right = enH - ofs < mPoint.X;
-            bool left = mPoint.Y < stP + ofs;
+            bool top = mPoint.Y < stP + ofs;
             bool bottom = enV - ofs < mPoint.Y;
 
             //四角
-            if (left && top)
+            if (top && left)
                 return CaptureType.ResizeTopLeft;
-            if (left && right)
+            if (top && right)
                 return CaptureType.ResizeTopRight;
-            if (bottom && top)
+            if (bottom && left)
                 return CaptureType.ResizeBottomLeft;
             if (bottom && right)
                 return CaptureType.ResizeBottomRight;
 
             //辺
-            if (left)
+            if (top)
                 return CaptureType.ResizeTop;
             if (bottom)
                 return CaptureType.ResizeBottom;
-            if (top)
+            if (left)
                 return CaptureType.ResizeLeft;
             if (right)
                 return CaptureType.ResizeRight;
