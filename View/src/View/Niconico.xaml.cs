@@ -786,10 +786,10 @@ namespace ObviVex.View
             Win32API.GetWindowRect(newWHND, ref rect);
 
             //現在のウィンドウと相対座標を取る
-            相対.top = (int)Top - (int)rect.top;
-            相対.left = (int)Left - (int)rect.left;
-            相対.bottom = (int)(rect.bottom) - (int)(Top + Height);
-            相対.right = (int)(rect.right) - (int)(Left + Width);
+            相対.top = (int)Top - rect.top;
+            相対.left = (int)Left - rect.left;
+            相対.bottom = rect.bottom - (int)(Top + Height);
+            相対.right = rect.right - (int)(Left + Width);
 
             //相対位置を守る
             dockOldRect = rect;

@@ -95,7 +95,7 @@ namespace Bbs.Livedoor
             var uTime = (DateTime.UtcNow - Convert.ToDateTime("1970/1/1")).TotalSeconds;
             var thr = Convert.ToDouble(threadId);
             var depth = uTime - thr;
-            var x = ((double)count / depth) * (24 * 60 * 60);
+            var x = (count / depth) * (24 * 60 * 60);
             return (int)x;
         }
 

@@ -97,7 +97,7 @@ namespace Bbs.Net
                 request.IfModifiedSince = lastModefied;
 
                 //レンジは2chから
-                request.AddRange((int)contentLength);
+                request.AddRange(contentLength);
 
                 var res = request.GetResponse();
                 var returnValue = new BbsResponse();

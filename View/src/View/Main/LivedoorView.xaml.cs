@@ -15,7 +15,7 @@ namespace ObviVex.View.Main
 		private void Show_Click(object sender, RoutedEventArgs e)
 		{
 			TabViewModel tabVM = (DataContext as TabViewModel);
-			MainViewModel mainVM = tabVM.TopViewModel as MainViewModel;
+			MainViewModel mainVM = tabVM.TopViewModel;
 			Control control = (sender as Control);
 			mainVM.UrlOpen(control.Tag as string, control.ToolTip as string);
 		}
