@@ -42,9 +42,7 @@ namespace ObviVex.Framework
             System.Text.RegularExpressions.Regex r =
                 new System.Text.RegularExpressions.Regex(search, System.Text.RegularExpressions.RegexOptions.IgnoreCase);
 
-            string o = r.Replace(str, replace);
-
-            return o;
+            return r.Replace(str, replace);
         }
 
         /// <summary>

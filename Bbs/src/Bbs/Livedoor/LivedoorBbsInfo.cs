@@ -33,8 +33,7 @@ namespace Bbs.Livedoor
             if (p.IsEnabled)
             {
                 var infoUrl = p.GetBoardInfoUrl();
-                var stringData = "";
-                stringData = Cache.AutoCache(this.GetType(), infoUrl, () =>
+                var stringData = Cache.AutoCache(this.GetType(), infoUrl, () =>
                     {
                         var response = BbsNet.GetBbs(infoUrl, Encoding.GetEncoding("EUC-JP"));
                         return response.Type == BbsResponseType.Sucsses ? response.ContentData : null;

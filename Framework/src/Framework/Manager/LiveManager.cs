@@ -263,11 +263,7 @@ namespace ObviVex.Framework.Manager
                     Remove(item.Module);
 
                     // 候補URLからリロードアクション登録対象を作成する
-                    List<IBbs> bbsList = list.Select(x =>
-                    {
-                        IBbs bbs = BbsManager.Create(x);
-                        return bbs;
-                    }).ToList();
+                    List<IBbs> bbsList = list.Select(x => BbsManager.Create(x)).ToList();
 
                     // 新スレ(候補)に移動完了
                     Add(item.Module, list[0], item.StartTitle, bbsList);

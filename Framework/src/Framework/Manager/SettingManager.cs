@@ -88,8 +88,7 @@ namespace ObviVex.Framework.Manager
                 {
                     if (default(T) != null)
                     {
-                        T x = default(T);
-                        return x;
+                        return default(T);
                     }
                     else
                     {

@@ -71,9 +71,7 @@ namespace ObviVex.Framework.Manager.Setting
         /// <returns></returns>
         public List<OpenUrlHistoryItem> GetLivedoorList()
         {
-            var List = (from x in OpenUrlHistory.Values where x.Url.ToLower().Contains("livedoor") select x).ToList();
-
-            return List;
+            return (from x in OpenUrlHistory.Values where x.Url.ToLower().Contains("livedoor") select x).ToList();
         }
     }
 }
