@@ -49,8 +49,8 @@ namespace Bbs.Livedoor
             var info = GetInfo();
             var url = _urlParse.GetThreadDatUrl();
 
-            var mystr = info.CurrentNo == 0 ? url : string.Format("{0}{1}-", url, info.CurrentNo + 1);
-            var returnStr = BbsNet.GetBbs(mystr, Encoding.GetEncoding("EUC-JP")).ContentData;
+            var requestUrl = info.CurrentNo == 0 ? url : string.Format("{0}{1}-", url, info.CurrentNo + 1);
+            var returnStr = BbsNet.GetBbs(requestUrl, Encoding.GetEncoding("EUC-JP")).ContentData;
             var dataList = new List<BbsItem>();
             foreach (var r in returnStr.Split('\n'))
             {

@@ -8,11 +8,11 @@ namespace Bbs.Net
         public string Url { get; set; }
         public Encoding Encode { get; set; }
 
-        DateTime _l;
+        DateTime _lastModefied;
         public DateTime LastModefied
         {
-            get { return _l; }
-            set { _l = value; }
+            get { return _lastModefied; }
+            set { _lastModefied = value; }
         }
         public long NowContentLength { get; set; }
 

@@ -31,7 +31,7 @@ namespace ObviVex.Framework.Manager.Live
             var boardInfo = board.GetInfo();
             
             string lastStringUrl = "";
-            int A = 0;
+            int sameCount = 0;
 
             var NowTime = DateTime.Now;
             var hintTime = DateTime.Now;
@@ -60,22 +60,22 @@ namespace ObviVex.Framework.Manager.Live
                 {
                     if (lastStringUrl == newThreads[0].Url)
                     {
-                        A += 1;
+                        sameCount += 1;
                     }
                     else
                     {
                         lastStringUrl = newThreads[0].Url;
-                        A = 0;
+                        sameCount = 0;
                         CallBack(newThreads.Select(x => x.Url).ToList());
                     }
                 }
                 else
                 {
                     lastStringUrl = "";
-                    A = 0;
+                    sameCount = 0;
                 }
 
-                if (2 <= A)
+                if (2 <= sameCount)
                 {
                     return;
                 }
